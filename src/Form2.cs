@@ -148,6 +148,7 @@ namespace WindowsFormsApplication8
         // scrolling the datagrid view
         private void grd_MouseWheel(object sender, MouseEventArgs e)
         {
+            if (grd.CurrentCell == null) return;
             if (e.Delta < 0)
             {
                 // wheeling down
@@ -192,14 +193,14 @@ namespace WindowsFormsApplication8
                 if (count > 0) grd.Rows.Add((int)count);
                 vsb.LargeChange = (int)count;
                 vsb.Minimum = 0;
-                // Maximum is the last row number, and Value runs from 0 to Maximum - LargeChange +
-                // 1. With 77 matches and 19 rows, that is 0 to 58.
-                vsb.Maximum = (int)(((long)_ds.Tables["_lookup_count"].Rows[0]["_count"]) - 1);
                 foreach (DataGridViewRow r in grd.Rows)
                 {
                     r.Height = grd.ColumnHeadersHeight;
                 }
             }
+            // Maximum is the last row number, and Value runs from 0 to Maximum - LargeChange +
+            // 1. With 77 matches and 19 rows, that is 0 to 58.
+            vsb.Maximum = (int)(((long)_ds.Tables["_lookup_count"].Rows[0]["_count"]) - 1);
             DisplayValues();
         }
 
@@ -284,9 +285,15 @@ namespace WindowsFormsApplication8
             DataTable t = _ds.Tables["_lookup_result"];
             if (t == null) throw new Exception("SetValueAndDescription: pass a datatable named _lookup_result");
             if (grd.CurrentCell == null) return;
-            // The current row's absolute number. Nothing is shown unless that row is in the cached
-            // page.
-            DataRow[] rs = t.Select(string.Format("{0} = {1}", "_lookup_row_number", vsb.Value + grd.CurrentCell.RowIndex));
+            // The current row's absolute number. A row missing from the cache reloads it, as in
+            // DisplayValues.
+            int val = vsb.Value + grd.CurrentCell.RowIndex;
+            DataRow[] rs = t.Select(string.Format("{0} = {1}", "_lookup_row_number", val));
+            if (rs.Length == 0)
+            {
+                _ds = Material_LookupList(Filter, val);
+                rs = _ds.Tables["_lookup_result"].Select(string.Format("{0} = {1}", "_lookup_row_number", val));
+            }
             if (rs.Length == 1)
             {
                 MessageBox.Show(string.Format("Product: {0}\nPrice: {1}", rs[0]["ProductName"], rs[0]["UnitPrice"]));

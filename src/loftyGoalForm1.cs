@@ -29,11 +29,11 @@ namespace WindowsFormsApplication8
 
         void grd_MouseWheel(object sender, MouseEventArgs e)
         {
-            // Each wheel notch moves one record in the direction of the delta, inside the scroll
-            // range.
+            // Each wheel notch moves one record in the direction of the delta, no further down than
+            // PageDown pins the view.
             if (e.Delta < 0)
             {
-                if (vScrollBar1.Value < vScrollBar1.Maximum - 1)
+                if (vScrollBar1.Value <= vScrollBar1.Maximum - vScrollBar1.LargeChange)
                     vScrollBar1.Value++;
             }
             else if (e.Delta > 0)
@@ -45,6 +45,8 @@ namespace WindowsFormsApplication8
 
         void grd_KeyDown(object sender, KeyEventArgs e)
         {
+            if (grd.CurrentCell == null)
+                return;
             if (e.KeyCode == Keys.PageUp)
             {
                 int x = vScrollBar1.Value - vScrollBar1.LargeChange;
@@ -88,7 +90,7 @@ namespace WindowsFormsApplication8
             }
             else if (e.KeyCode == Keys.Down)
             {
-                if (vScrollBar1.Value < vScrollBar1.Maximum && grd.CurrentCell.RowIndex + 1 == grd.Rows.Count)
+                if (vScrollBar1.Value <= vScrollBar1.Maximum - vScrollBar1.LargeChange && grd.CurrentCell.RowIndex + 1 == grd.Rows.Count)
                 {
                     ShiftDown(+1, true);
                     e.Handled = true;
@@ -98,21 +100,25 @@ namespace WindowsFormsApplication8
 
         void ShiftDown(int direction, bool fromKeyboard)
         {
-            // Rows in the page cache carry their absolute position in the result set, so the next
-            // record is looked up by scroll value plus direction.
-            DataRow[] r = _ds.Tables["_lookup_result"].Select(string.Format("_lookup_row_number = {0}", vScrollBar1.Value + direction));
+            // Rows in the page cache carry their absolute position in the result set. The record
+            // that enters is the new top row going up, or the new bottom row going down; the scroll
+            // bar has already moved unless the shift comes from the keyboard.
+            long top = vScrollBar1.Value + (fromKeyboard ? direction : 0);
+            long entering = direction < 0 ? top : top + grd.Rows.Count - 1;
+            DataRow[] r = _ds.Tables["_lookup_result"].Select(string.Format("_lookup_row_number = {0}", entering));
             if (r.Length == 0)
             {
-                // On a miss going up, the reload starts one page size (_cache_count) earlier so
-                // the rows above stay cached for the next steps; going down it starts at the next
-                // record. With Value 40 and a page of 20, going up reloads from 20.
-                long pending = vScrollBar1.Value + (direction < 0 ? -(long)_ds.Tables["_lookup_count"].Rows[0]["_cache_count"] : 1);
+                // On a miss going up, the reload ends at the entering record, one page size
+                // (_cache_count) long, so the rows above stay cached for the next steps; going down
+                // it starts at the new top row. With a new top of 39 and a page of 20, going up
+                // reloads from 20.
+                long pending = top + (direction < 0 ? 1 - (long)_ds.Tables["_lookup_count"].Rows[0]["_cache_count"] : 0);
                 // Near the top the offset would go negative, so it is clamped to the first record.
                 if (pending < 0)
                     pending = 0;
 
                 _ds = Material_LookupList(Filter, pending);
-                r = _ds.Tables["_lookup_result"].Select(string.Format("_lookup_row_number = {0}", vScrollBar1.Value + direction));
+                r = _ds.Tables["_lookup_result"].Select(string.Format("_lookup_row_number = {0}", entering));
                 lblBufferedRead.Text = (++i).ToString();
             }
 
@@ -145,6 +151,7 @@ namespace WindowsFormsApplication8
             if (fromKeyboard)
             {
                 vScrollBar1.Value += direction;
+                _lastValue = vScrollBar1.Value;
                 vScrollBar1.ValueChanged += vScrollBar1_ValueChanged;
             }
         }
@@ -217,6 +224,9 @@ namespace WindowsFormsApplication8
             {
                 _ds = Material_LookupList(Filter, vScrollBar1.Value);
             }
+            // With no match the grid has no rows, and nothing is drawn.
+            if (grd.Rows.Count == 0)
+                return;
 
             // A change of exactly one record, away from either end, shifts the rows already shown.
             // Any other change redraws every row.
@@ -336,7 +346,15 @@ namespace WindowsFormsApplication8
             _ds = Material_LookupList(Filter, 0);
             AdjustRowCount();
             if (_ds.Tables["_lookup_result"].Rows.Count > 0)
+            {
+                // The scroll bar goes back to the first record without redrawing from the old
+                // position.
+                vScrollBar1.ValueChanged -= vScrollBar1_ValueChanged;
+                vScrollBar1.Value = 0;
+                vScrollBar1.ValueChanged += vScrollBar1_ValueChanged;
+                _lastValue = 0;
                 DisplayResults(false);
+            }
         }
 
         private SQLiteConnection Connect()
