@@ -276,7 +276,8 @@ namespace WindowsFormsApplication8
                         grd.Rows[row].Cells[dgvc.Name].Value = r[0][dgvc.DataPropertyName];
                 }
                 else
-                    grd.Rows[row].Cells[0].Value = null;               
+                    foreach (DataGridViewColumn dgvc in grd.Columns)
+                        grd.Rows[row].Cells[dgvc.Name].Value = null;
             }
 
             grd.Refresh();
