@@ -119,7 +119,7 @@ namespace WindowsFormsApplication8
 
                 _ds = Material_LookupList(Filter, pending);
                 r = _ds.Tables["_lookup_result"].Select(string.Format("_lookup_row_number = {0}", entering));
-                lblBufferedRead.Text = (++i).ToString();
+                lblBufferedRead.Text = (++bufferedReads).ToString();
             }
 
             // The scroll bar is moved below by code. Detaching the handler keeps that move from
@@ -267,7 +267,7 @@ namespace WindowsFormsApplication8
                         // from row 0 with the new page.
                         _ds = Material_LookupList(Filter, fromScrolling ? vScrollBar1.Value : 0);
                         r = _ds.Tables["_lookup_result"].Select(string.Format("_lookup_row_number = {0}", vScrollBar1.Value + row));
-                        lblBufferedRead.Text = (++i).ToString();
+                        lblBufferedRead.Text = (++bufferedReads).ToString();
                         row = -1;
                         continue;
                     }
@@ -420,7 +420,7 @@ namespace WindowsFormsApplication8
         [DefaultValue(false)]
         public bool ShowValueMember { get { return false; } }
 
-        int i = 0;
+        int bufferedReads = 0;
         DataSet _ds = null;
         long? _lastValue = null;
 
