@@ -360,8 +360,7 @@ namespace WindowsFormsApplication8
 
         private SQLiteConnection Connect()
         {
-            SQLiteConnection CN = new SQLiteConnection("Data Source=../../Northwind.db3;Version=3;");
-            return CN;
+            return new SQLiteConnection("Data Source=../../Northwind.db3;Version=3;");
         }
 
         public string Filter { get { return txt.Text; } }
@@ -369,7 +368,7 @@ namespace WindowsFormsApplication8
         DataSet SearchLookup(string resultSource, string fieldsToReturn, string filterExpression,
             string filter, long rowOffset)
         {
-            using (SQLiteConnection CN = Connect())
+            using (SQLiteConnection conn = Connect())
             {
                 // This is the page size. The count query also returns it as _cache_count so that
                 // ShiftDown can step back one page.
@@ -377,8 +376,8 @@ namespace WindowsFormsApplication8
                 DataSet ds = new DataSet();
                 // The row number comes back as 0 and is filled in after the query. The filter
                 // matches as a prefix: the text plus "%".
-                string sCN = "SELECT 0 as _lookup_row_number, " + fieldsToReturn + "\n" + resultSource + (filter != string.Empty ? "\nWHERE " + filterExpression + " LIKE :_filter" : "") + "\nORDER BY " + filterExpression + "\nLIMIT :_row_count offset :_offset";
-                SQLiteDataAdapter da = new SQLiteDataAdapter(sCN, CN);
+                string selectExpr = "SELECT 0 as _lookup_row_number, " + fieldsToReturn + "\n" + resultSource + (filter != string.Empty ? "\nWHERE " + filterExpression + " LIKE :_filter" : "") + "\nORDER BY " + filterExpression + "\nLIMIT :_row_count offset :_offset";
+                SQLiteDataAdapter da = new SQLiteDataAdapter(selectExpr, conn);
                 if (filter != String.Empty)
                 {
                     da.SelectCommand.Parameters.Add("_filter", DbType.String);
@@ -398,7 +397,7 @@ namespace WindowsFormsApplication8
 
                 // The count uses the same source and filter as the page, so Maximum matches the
                 // filtered result.
-                SQLiteDataAdapter daCount = new SQLiteDataAdapter("select count(*) as _count, :_row_count as _cache_count\n" + resultSource + (filter != string.Empty ? "\nWHERE " + filterExpression + " LIKE :_filter" : ""), CN);
+                SQLiteDataAdapter daCount = new SQLiteDataAdapter("select count(*) as _count, :_row_count as _cache_count\n" + resultSource + (filter != string.Empty ? "\nWHERE " + filterExpression + " LIKE :_filter" : ""), conn);
                 daCount.SelectCommand.Parameters.Add("_filter", DbType.String);
                 daCount.SelectCommand.Parameters["_filter"].Value = filter + "%";
                 daCount.SelectCommand.Parameters.Add("_row_count", DbType.Int64);
