@@ -373,7 +373,6 @@ namespace WindowsFormsApplication8
 
         private void txt_TextChanged(object sender, EventArgs e)
         {
-            int startRow = vsb.Value;
             // A new filter always starts again at the first match.
             _ds = Material_LookupList(Filter, 0);
             AdjustRowCount();
